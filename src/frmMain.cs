@@ -33,6 +33,7 @@ namespace VocabBubble {
         protected override void Dispose(bool disposing) {
             if (disposing && components != null) {
                 components.Dispose();
+                systemTray1.Dispose();
             }
             base.Dispose(disposing);
         }
@@ -130,9 +131,7 @@ namespace VocabBubble {
         }
 
         private void Form1_Load(object sender, EventArgs e) {
-            // "./" resolves against the process working directory, so the files are found only
-            // when the program is started from its own folder.
-            DirectoryInfo currentDirectory = new DirectoryInfo("./");
+            DirectoryInfo currentDirectory = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
             FileInfo[] fileInfo = currentDirectory.GetFiles("*.txt");
 
             TextReader reader;
