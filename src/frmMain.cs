@@ -101,7 +101,7 @@ namespace VocabBubble {
             this.ShowInTaskbar = false;
             this.Text = APPTITLE;
             this.WindowState = FormWindowState.Minimized;
-            this.Load += new EventHandler(Form1_Load);
+            this.Load += new EventHandler(frmMain_Load);
             rightClickMenu.ResumeLayout(false);
             this.ResumeLayout(false);
             this.PerformLayout();
@@ -130,7 +130,7 @@ namespace VocabBubble {
             systemTray1.ShowBalloonTip(10000);
         }
 
-        private void Form1_Load(object sender, EventArgs e) {
+        private void frmMain_Load(object sender, EventArgs e) {
             DirectoryInfo currentDirectory = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
             FileInfo[] fileInfo = currentDirectory.GetFiles("*.txt");
 
