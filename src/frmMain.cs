@@ -151,7 +151,7 @@ namespace VocabBubble {
             int lineCount = vocabFileLines.Count;
             string displayMessage = NOLINESFOUNDMESSAGE;
             if (vocabFileLines.Count > 0) {
-                displayMessage = "Vocab Bubble: \n" + fileCount + " text file" + s(fileCount) + " found. (" + lineCount + " line" + s(lineCount) + " loaded.)";
+                displayMessage = "Vocab Bubble: \n" + fileCount + " text file" + pluralSuffix(fileCount) + " found. (" + lineCount + " line" + pluralSuffix(lineCount) + " loaded.)";
             }
             showBalloon(displayMessage);
         }
@@ -160,7 +160,7 @@ namespace VocabBubble {
         /// Plural suffix for the load message: 1 gives "1 text file", 0 or 2 give "0 text files" or
         /// "2 text files".
         /// </summary>
-        private string s(int value) {
+        private string pluralSuffix(int value) {
             if (value == 1) {
                 return string.Empty;
             } else {
